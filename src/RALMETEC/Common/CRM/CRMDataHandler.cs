@@ -186,9 +186,7 @@ namespace RALMETEC.Common.CRM
                             int count = 0;
                             foreach (var item in allBond)
                             {
-                                // The check is `count > resultNum`, so up to resultNum + 1 items
-                                // can be added before the loop stops.
-                                if (count > resultNum)
+                                if (count >= resultNum)
                                     break;
                                 if (item.Value.BondID.Contains(condition) || item.Value.ShortName.Contains(condition)|| item.Value.pinYin.Contains(condition) || item.Value.pinYinFull.Contains(condition))
                                 {
