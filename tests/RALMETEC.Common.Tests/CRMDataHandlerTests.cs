@@ -194,8 +194,9 @@ namespace RALMETEC.Common.Tests
         [Fact]
         public void BillInstitutionSearchPutsTheFirstPassBeforeTheSecond()
         {
-            Assert.Equal("I003", Keys(handler.SearchBillInst("行"))[0]);
-            Assert.Equal(3, handler.SearchBillInst("行").Rows.Count);
+            string[] keys = Keys(handler.SearchBillInst("行"));
+            Assert.Equal(3, keys.Length);
+            Assert.Equal("I003", keys[0]);
         }
     }
 }
