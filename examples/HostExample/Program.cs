@@ -38,7 +38,7 @@ namespace HostExample
         /// Shares the CRM tables and the bonds of data on a new form under the keys that
         /// CRMDataHandler reads, builds ConstIndex and hands the form to CRMDataHandler.Instance.
         /// </summary>
-        public static HostForm Publish(DataSet data)
+        public static void Publish(DataSet data)
         {
             HostForm form = new HostForm();
             foreach (string table in new[] { "CRM_Contact", "CRM_Inst", "CRM_Account" })
@@ -52,13 +52,13 @@ namespace HostExample
                 pinYinFull = row["pinYinFull"].ToString(),
                 ListedMarket = row["ListedMarket"].ToString()
             }).ToList();
-            form.Publish("2_Bond", bonds.ToDictionary(bond => bond.BondID));
-            form.Publish("2_BondByCode", new ConcurrentDictionary<string, BondsInfoPo>(bonds.ToDictionary(bond => bond.BondID)));
+            Dictionary<string, BondsInfoPo> bondById = bonds.ToDictionary(bond => bond.BondID);
+            form.Publish("2_Bond", bondById);
+            form.Publish("2_BondByCode", new ConcurrentDictionary<string, BondsInfoPo>(bondById));
             ConstIndex.BuildBondIndex(bonds);
             LocalEnv.ConfInfo.CacheDigitLength = 3;
 
             CRMDataHandler.Instance.Application = form;
-            return form;
         }
     }
 }
