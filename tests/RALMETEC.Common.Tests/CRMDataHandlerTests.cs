@@ -1,6 +1,7 @@
 using RALMETEC.Common.CRM;
 using RALMETEC.Frame.Utils;
 using System;
+using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.Data;
 using System.Linq;
@@ -130,6 +131,14 @@ namespace RALMETEC.Common.Tests
         }
 
         [Fact]
+        public void BondSearchThatFailsOnEveryRetryReturnsNothing()
+        {
+            var byCode = (ConcurrentDictionary<string, Model.Base.BondsInfoPo>)CRMDataHandler.Instance.Application.GetObject("2_BondByCode");
+            byCode["999999.IB"] = new Model.Base.BondsInfoPo { BondID = "999999.IB" };
+            Assert.Empty(handler.GetBondsInfoPo("hx", 10));
+        }
+
+        [Fact]
         public void ThreeCodeIndexAndScanGiveTheSameBonds()
         {
             string[] expected = { "201233.IB", "112233.IB", "112233.SH" };
@@ -142,6 +151,7 @@ namespace RALMETEC.Common.Tests
         public void ThreeCodeSearchIsFilledUpFromTheGeneralSearch()
         {
             Assert.Equal(new[] { "112233.IB", "112233.SH" }, Ids(handler.GetBondsInfoPoNew("hx0", 2)));
+            Assert.Equal(new[] { "201233.IB", "112233.IB", "112233.SH" }, Ids(handler.GetBondsInfoPoNew("233", 5)));
         }
 
         [Fact]

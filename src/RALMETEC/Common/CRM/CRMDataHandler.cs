@@ -67,8 +67,8 @@ namespace RALMETEC.Common.CRM
                 return resultList;
             int errorCountMax = 100;
             // Any exception, such as a shared dictionary changing mid-enumeration, causes up to
-            // 100 retries with a 20 ms pause each, about 2 s at most. Only the final failure is
-            // logged as an error, and an empty or partial list is returned.
+            // 100 retries with a 20 ms pause each, about 2 s at most. Each retry starts from an
+            // empty list. Only the final failure is logged as an error, and an empty list is returned.
             for (int iError = 0; iError < errorCountMax; iError++)
             {
                 try
@@ -200,6 +200,7 @@ namespace RALMETEC.Common.CRM
                 }
                 catch (Exception ex)
                 {
+                    resultList.Clear();
                     Thread.Sleep(20);
                     LogHelper.Debug(string.Format("查询重试{0}次", iError + 1));
                     if (iError == errorCountMax - 1)
@@ -342,8 +343,8 @@ namespace RALMETEC.Common.CRM
                 return result;
             }
             // A three-character condition uses the three-code index first. If that gives fewer
-            // than resultNum results, the general search fills the remainder, so a bond found by
-            // both searches can appear twice.
+            // than resultNum results, the general search fills the remainder with bonds that are
+            // not already listed.
             if (condition.Count() == 3)////3码查询优先级前三码，无数据再匹配全码
             {
                 Stopwatch stopwatchW = new Stopwatch();
@@ -365,7 +366,8 @@ namespace RALMETEC.Common.CRM
                         {
                             break;
                         }
-                        result.Add(k);
+                        if (!result.Exists(b => b.BondID == k.BondID))
+                            result.Add(k);
                     }
                 }
             }
