@@ -8,11 +8,11 @@ namespace RALMETEC.Common
         /// <summary>
         /// 0
         /// </summary>
-        有效 = (int)'0',
+        有效 = '0',
         /// <summary>
         /// 1
         /// </summary>
-        删除 = (int)'1'
+        删除 = '1'
 
     }
 }

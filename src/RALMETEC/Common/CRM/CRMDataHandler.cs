@@ -135,8 +135,7 @@ namespace RALMETEC.Common.CRM
 
                                     foreach (Dictionary<string, BondsInfoPo> dic in dicArray)
                                     {
-                                        BondsInfoPo po;
-                                        if (!dic.TryGetValue(bond.BondID, out po))
+                                        if (!dic.ContainsKey(bond.BondID))
                                         {
                                             flag = false;
                                             break;
@@ -318,10 +317,9 @@ namespace RALMETEC.Common.CRM
         /// <returns></returns>
         private string getBondCodeNO(string bondCode)
         {
-            var bondCodeNO = string.Empty;
             if (string.IsNullOrEmpty(bondCode))
             {
-                return bondCodeNO;
+                return string.Empty;
             }
 
             // Only the text before the first '.' is returned. For example, "123456.SH" gives
@@ -424,7 +422,6 @@ namespace RALMETEC.Common.CRM
             {
                 return null;
             }
-            BondsInfoPo po = null;
             var objBond = this.GetPluginShareKey(EPluginShareKey.BondByCode);
 
             // This call blocks by polling every 20 ms until the BondByCode dictionary is published
@@ -440,7 +437,7 @@ namespace RALMETEC.Common.CRM
             {
                 return result;
             }
-            return po;
+            return null;
         }
 
         /// <summary>
@@ -941,8 +938,7 @@ namespace RALMETEC.Common.CRM
                     // SearchBrokerBySql, by contrast, returns everything for any value up to zero.
                     if (resultNum < 0)
                     {
-                        IEnumerable<DataRow> dr = result.Select(sql);
-                        drArray = dr;
+                        drArray = result.Select(sql);
                     }
                     else
                     {
@@ -1372,8 +1368,6 @@ namespace RALMETEC.Common.CRM
             {
                 matchName = matchName.Replace("'", "");
                 filterName = filterName.Replace("'", "");　　//SQL注入问题
-                matchName = matchName.Replace("'", "");
-                filterName = filterName.Replace("'", "");
                 // Accounts must have "2," somewhere in Term_ids, and accounts whose AccountName
                 // equals filterName are excluded. The query has no try/catch, so a bad expression
                 // throws.
@@ -1399,7 +1393,6 @@ namespace RALMETEC.Common.CRM
             lock (result.Rows.SyncRoot)
             {
                 //去除特殊字符
-                matchName = matchName.Replace("'", "");
                 matchName = matchName.Replace("'", "");　　//SQL注入问题
                 IEnumerable<DataRow> result2;
                 try
@@ -1431,7 +1424,6 @@ namespace RALMETEC.Common.CRM
             lock (result.Rows.SyncRoot)
             {
                 //去除特殊字符
-                matchName = matchName.Replace("'", "");
                 matchName = matchName.Replace("'", "");　　//SQL注入问题
                 IEnumerable<DataRow> result2;
                 try
@@ -1466,7 +1458,6 @@ namespace RALMETEC.Common.CRM
             DataTable result3 = result.Clone();//条件查询
             lock (result.Rows.SyncRoot)
             {
-                matchName = matchName.Replace("'", "");
                 matchName = matchName.Replace("'", "");　　//SQL注入问题
                 IEnumerable<DataRow> result2;
                 try
@@ -1615,7 +1606,6 @@ namespace RALMETEC.Common.CRM
             DataTable result3 = result.Clone();//条件查询
             lock (result.Rows.SyncRoot)
             {
-                matchName = matchName.Replace("'", "");
                 matchName = matchName.Replace("'", "");　　//SQL注入问题
                 IEnumerable<DataRow> result2;
                 try
