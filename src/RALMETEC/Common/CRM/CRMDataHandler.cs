@@ -178,8 +178,8 @@ namespace RALMETEC.Common.CRM
                     }
                     else //三个码以下 用bondcode查
                     {
-                        var objBond = this.GetPluginShareKey(EPluginShareKey.BondByCode);
-                        var allBond = (ConcurrentDictionary<string, BondsInfoPo>)this.Application.GetObject(objBond);
+                        var bondByCodeShareKey = this.GetPluginShareKey(EPluginShareKey.BondByCode);
+                        var allBond = (ConcurrentDictionary<string, BondsInfoPo>)this.Application.GetObject(bondByCodeShareKey);
                         if (allBond != null)
                         {
                             int count = 0;
@@ -355,10 +355,10 @@ namespace RALMETEC.Common.CRM
                     // Start resumes the stopwatch without resetting it, so the second log line
                     // shows the combined time of both searches.
                     stopwatchW.Start();
-                    List<BondsInfoPo> bondsInfoList1 = this.GetBondsInfoPo(condition, resultNum);
+                    List<BondsInfoPo> bondsInfoList = this.GetBondsInfoPo(condition, resultNum);
                     stopwatchW.Stop();
                     LogHelper.Info("===========1111费时间：" + stopwatchW.ElapsedMilliseconds.ToString());
-                    foreach (var k in bondsInfoList1)
+                    foreach (var k in bondsInfoList)
                     {
                         if (result.Count >= resultNum)
                         {
@@ -422,16 +422,16 @@ namespace RALMETEC.Common.CRM
             {
                 return null;
             }
-            var objBond = this.GetPluginShareKey(EPluginShareKey.BondByCode);
+            var bondByCodeShareKey = this.GetPluginShareKey(EPluginShareKey.BondByCode);
 
             // This call blocks by polling every 20 ms until the BondByCode dictionary is published
             // and non-empty, and it has no timeout. The lookup is an exact, case-sensitive key
             // match.
-            while (this.Application.GetObject(objBond) == null || ((ConcurrentDictionary<string, BondsInfoPo>)this.Application.GetObject(objBond)).Count == 0)
+            while (this.Application.GetObject(bondByCodeShareKey) == null || ((ConcurrentDictionary<string, BondsInfoPo>)this.Application.GetObject(bondByCodeShareKey)).Count == 0)
             {
                 Thread.Sleep(20);
             }
-            ConcurrentDictionary<string, BondsInfoPo> allBond = (ConcurrentDictionary<string, BondsInfoPo>)this.Application.GetObject(objBond);
+            ConcurrentDictionary<string, BondsInfoPo> allBond = (ConcurrentDictionary<string, BondsInfoPo>)this.Application.GetObject(bondByCodeShareKey);
             BondsInfoPo result;
             if (allBond.TryGetValue(condition, out result))
             {
@@ -1262,7 +1262,7 @@ namespace RALMETEC.Common.CRM
             if (!string.IsNullOrWhiteSpace(condition))
                 condition = condition.Replace("'", "").Replace("*", "");
             DataTable result = this.GetDataTable(EPluginShareKey.CRM_Inst);
-            DataTable result7 = result.Clone();//条件查询
+            DataTable result3 = result.Clone();//条件查询
 
             lock (result.Rows.SyncRoot)
             {
@@ -1277,20 +1277,20 @@ namespace RALMETEC.Common.CRM
                 catch (Exception ex)
                 {
                     LogHelper.Error(ex);
-                    return result7;
+                    return result3;
                 }
                 if (result2 != null && result2.Count() > 0)
                 {
                     foreach (var item in result2)
                     {
-                        result7.ImportRow(item);
+                        result3.ImportRow(item);
                     }
                 }
-                result7.DefaultView.Sort = "shortnamecn asc";
+                result3.DefaultView.Sort = "shortnamecn asc";
                 // ToTable builds a new table in the sorted view order. Without this step, Merge
                 // would append rows in their unsorted insertion order.
-                result7 = result7.DefaultView.ToTable();
-                DataTable refrenceTable = result.Clone();
+                result3 = result3.DefaultView.ToTable();
+                DataTable referenceTable = result.Clone();
                 try
                 {
                     result2 = result.Select(string.Format("taglist like '%bill%' and (shortnamecn like '%{0}%'"
@@ -1301,20 +1301,20 @@ namespace RALMETEC.Common.CRM
                     LogHelper.Error(ex);
                     // A failure in the second query returns the empty reference table, and the
                     // first pass's results are dropped.
-                    return refrenceTable;
+                    return referenceTable;
                 }
                 foreach (var item in result2)
                 {
-                    refrenceTable.ImportRow(item);
+                    referenceTable.ImportRow(item);
                 }
-                refrenceTable.DefaultView.Sort = "shortnamecn asc";
-                refrenceTable = refrenceTable.DefaultView.ToTable();
+                referenceTable.DefaultView.Sort = "shortnamecn asc";
+                referenceTable = referenceTable.DefaultView.ToTable();
 
                 // Merge combines rows by primary key if the cloned schema has one. Without a key,
                 // institutions matched by both passes appear twice.
-                result7.Merge(refrenceTable);
+                result3.Merge(referenceTable);
             }
-            return result7;
+            return result3;
         }
 
         /// <summary>
